@@ -3,6 +3,10 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class ParallaxLayer : MonoBehaviour {
     public float parallaxFactor;   // Relative transform speed, the higher the number the further away it will go when the camera moves.
+    void Start () {
+        FindFirstObjectByType<ParallaxCamera>().onCameraTranslate += Move;
+    }
+
     // -------------------------------------------
     // Move layers according to camera position
     // -------------------------------------------

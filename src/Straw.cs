@@ -45,6 +45,9 @@ public class Straw : MonoBehaviour
 
     private IEnumerator RotateCor()
     {
+        // StartCoroutine runs to the first yield at once; yielding first keeps a snap there from
+        // clearing the handle before Rotate stores it, which would stop the straw from turning.
+        yield return null;
         while (true)
         {
             // Covers a fixed fraction of the remaining angle each frame, easing out, and snaps

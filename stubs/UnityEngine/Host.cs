@@ -30,14 +30,15 @@ namespace UnityEngine
         /// <summary>Clears every object and all engine state, then loads the first scene.</summary>
         public static void Start(string scene)
         {
-            foreach (var g in objects) g.destroyed = true;
+            foreach (var o in objects.SelectMany(g => g.components.Append<Object>(g))) o.destroyed = true;
             objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); pending.Clear();
             DG.Tweening.DOTween.KillAll();
             SceneManager.Reset();
             Physics2D.Reset();
             Time.Reset();
             Input.Reset();
-            Quit = false; dragged = null;
+            Quit = pointerMoved = pressed = released = false;
+            dragged = null;
             Load(scene);
         }
 

@@ -107,8 +107,8 @@ namespace UnityEngine
         static System.Random rng = new();
         public static void InitState(int seed) => rng = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static float Range(float min, float max) => min + (max - min) * (float)rng.NextDouble();
-        public static float value => (float)rng.NextDouble();
+        public static float Range(float min, float max) => min + (max - min) * value;
+        public static float value => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);
         public static Vector2 insideUnitCircle
         {
             get

@@ -28,7 +28,6 @@ namespace UnityEngine
         public bool loop;
         public void Play() => Host.Out.WriteLine($"audio: {name} plays {clip?.name}{(loop ? " (loop)" : "")} at volume {volume:0.##}");
         public void PlayOneShot(AudioClip c) => Host.Out.WriteLine($"audio: {name} plays {c?.name} once at volume {volume:0.##}");
-        public void Stop() => Host.Out.WriteLine($"audio: {name} stops");
     }
 
     public static class RectTransformUtility

@@ -66,14 +66,11 @@ namespace UnityEngine
         public static float Abs(float f) => MathF.Abs(f);
         public static float Sin(float f) => MathF.Sin(f);
         public static float Cos(float f) => MathF.Cos(f);
-        public static float Sqrt(float f) => MathF.Sqrt(f);
-        public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float Repeat(float t, float length) => t - MathF.Floor(t / length) * length;
         public static float DeltaAngle(float current, float target)
         {
@@ -96,7 +93,6 @@ namespace UnityEngine
         public Vector2 position, size;
         public Rect(Vector2 position, Vector2 size) { this.position = position; this.size = size; }
         public Rect(float x, float y, float w, float h) : this(new(x, y), new(w, h)) { }
-        public float width => size.x;
         public float height => size.y;
         public bool Contains(Vector2 p) => p.x >= position.x && p.y >= position.y && p.x <= position.x + size.x && p.y <= position.y + size.y;
         public override string ToString() => $"(x:{position.x:0.##}, y:{position.y:0.##}, width:{size.x:0.##}, height:{size.y:0.##})";

@@ -279,6 +279,7 @@ namespace UnityEngine
 
     public static class Application
     {
+        // Settable, unlike Unity's, so that tests can point the game at other play data.
         public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static void Quit() { Host.Quit = true; Host.Out.WriteLine("quit"); }
     }

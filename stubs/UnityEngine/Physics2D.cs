@@ -22,8 +22,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
-        internal Vector2 Center(Vector2 at) => at + (Vector2)(transform.rotation * Vector3.Scale(transform.lossyScale, offset));
         internal virtual Vector2 Extent => Vector2.zero;
     }
 
@@ -69,11 +67,11 @@ namespace UnityEngine
 
         static bool Swept(Collider2D col, Vector2 from, Vector2 move, Collider2D trig)
         {
-            Vector2 e = col.Extent, te = trig.Extent, tc = trig.Center(trig.transform.position);
+            Vector2 e = col.Extent, te = trig.Extent, tc = trig.transform.position;
             int n = 1 + (int)(move.magnitude / System.MathF.Max(0.05f, System.MathF.Min(e.x, e.y)));
             for (int i = 0; i <= n; i++)
             {
-                Vector2 c = col.Center(from + move * ((float)i / n));
+                Vector2 c = from + move * ((float)i / n);
                 if (Mathf.Abs(c.x - tc.x) <= e.x + te.x && Mathf.Abs(c.y - tc.y) <= e.y + te.y) return true;
             }
             return false;

@@ -1,6 +1,6 @@
 // The start: does the host's part of Unity for the game's scripts. It registers the scenes, loads
-// MainMenu and runs frames of 1/60 s, driven by one command a line from the file named as the
-// argument or from standard input (see README).
+// MainMenu, runs its first frame, then frames of 1/60 s driven by one command a line from the file
+// named as the argument or from standard input (see README).
 using System;
 using System.IO;
 using System.Linq;
@@ -14,6 +14,7 @@ public static class Program
     {
         Scenes.Register();
         Host.Start("MainMenu");
+        Host.Frame(); // as Unity's player, the first scene's first frame runs before any input
         var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
         for (string line; !Host.Quit && (line = input.ReadLine()) != null;) Do(line);
     }

@@ -29,6 +29,16 @@ public class JobTests
     }
 
     [Fact]
+    public void StartRunsTheFirstFrameBeforeTheFirstCommand()
+    {
+        var file = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllText(file, "click Credits\nwait 0.5\nshow\n");
+        Host.Out = new System.IO.StringWriter();
+        Program.Main(new[] { file });
+        Assert.Contains("CreditsPanel at", Host.Out.ToString());
+    }
+
+    [Fact]
     public void Options()
     {
         Play.Start();

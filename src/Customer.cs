@@ -164,13 +164,6 @@ public class Customer : MonoBehaviour
         }
         else
         {
-            GameManager.Instance.FailServeBubble(this);
-            if (!isBad)
-            {
-                // Bad customers skip the bad balloon here, but the timeout branch in UpdateState
-                // spawns one for every customer.
-                speechBalloonManager.SpawnBadSpeechBalloon();
-            }
             Destroy(bubble.gameObject);
             timeLeft = 0f;
         }

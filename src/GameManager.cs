@@ -151,10 +151,6 @@ public class GameManager : MonoBehaviour
 
 		if (customerSpawner && customerLimitNumber > customerSpawner.GetCustomerNum())
 		{
-			// This second add makes spawnTimer grow at twice real time while under the customer
-			// limit, so spawns happen every customerSpawnIntervalTime / 2 seconds.
-			spawnTimer += delta;
-
 			if (spawnTimer >= customerSpawnIntervalTime)
 			{
 				SpawnCustomer();

@@ -131,6 +131,8 @@ public class JobTests
     public void Customers()
     {
         Play.Start("Main", ("badCustomerRate", -1));
+        Play.Do("wait 3.9");
+        Assert.Empty(Play.All<Customer>());
         var customer = Play.WaitForCustomer();
         Assert.StartsWith("Seat", customer.transform.parent.name);
         var body = Play.Child(customer, "Body").GetComponent<SpriteRenderer>().sprite.name;

@@ -118,7 +118,7 @@ public class Customer : MonoBehaviour
         {
             StartIdleAnimation();
             StartLipsMovement(timeLeft);
-        });
+        }).SetLink(gameObject);
     }
 
     private bool isPendingDestroy = false;

@@ -31,7 +31,7 @@ public class ShadowMan : MonoBehaviour
         DOVirtual.DelayedCall(Random.Range(0f, 1f), () => {
             isWalkingRight = Random.value > 0.5f;
             StartWalking();
-        });
+        }).SetLink(gameObject);
     }
 
     private void StartWalking()
@@ -85,7 +85,7 @@ public class ShadowMan : MonoBehaviour
                     walkSequence.Play();
                     isMoving = true;
                     StartBouncing();
-                });
+                }).SetLink(gameObject);
             });
         }
 
@@ -97,7 +97,7 @@ public class ShadowMan : MonoBehaviour
             DOVirtual.DelayedCall(currentIdleDuration, () => {
                 isWalkingRight = !isWalkingRight;
                 StartWalking();
-            });
+            }).SetLink(gameObject);
         });
     }
 

@@ -281,5 +281,10 @@ public class JobTests
         Play.Do("wait 1");
         Assert.Equal(paused, shadow.localPosition);
         Assert.Equal(uv + 0.02f, scroller.uvRect.position.x, 0.001);
+
+        // Game over while a customer comes in and after the figure is gone: their delayed calls die with them.
+        Play.Start("Main", ("totalLifeTime", 4.5));
+        Object.Destroy(Play.Obj("ShadowMan"));
+        Play.Do("wait 5");
     }
 }

@@ -23,9 +23,11 @@ public class ShadowMan : MonoBehaviour
     private bool isMoving;
     private Sequence walkSequence;
     private Sequence bounceSequence;
+    private float groundY;
 
     void Start()
     {
+        groundY = transform.localPosition.y;
         // A random 0–1 s delay and start direction keep the figure from starting the same way
         // every run.
         DOVirtual.DelayedCall(Random.Range(0f, 1f), () => {
@@ -108,7 +110,7 @@ public class ShadowMan : MonoBehaviour
         bounceSequence?.Kill();
         bounceSequence = DOTween.Sequence();
 
-        float startY = transform.localPosition.y;
+        float startY = groundY;
         float variedBounceHeight = bounceHeight * Random.Range(0.8f, 1.2f);
         float variedBounceSpeed = bounceSpeed * Random.Range(0.85f, 1.15f);
         

@@ -270,7 +270,7 @@ public class JobTests
         var shadow = Play.Obj("ShadowMan").transform;
         var scroller = Play.Obj("Background").GetComponent<RawImage>();
         var start = shadow.localPosition;
-        Play.Do("wait 3");
+        Play.Do("wait 50");
         Assert.NotEqual(start.x, shadow.localPosition.x);
         Assert.InRange(shadow.localPosition.x, -4, 6);
         Assert.InRange(shadow.localPosition.y, start.y, start.y + 0.07f);

@@ -317,9 +317,8 @@ public class GameManager : MonoBehaviour
 
 	private bool IsBadCustomer()
 	{
-		// Treats badCustomerRate as a percentage. 0 to 100 inclusive gives 101 outcomes, so a rate
-		// of 0 still fires about 1% of the time.
-		if (Random.Range(0, 101) <= badCustomerRate)
+		// Treats badCustomerRate as a percentage: 0 to 99 gives 100 outcomes.
+		if (Random.Range(0, 100) < badCustomerRate)
 		{
 			return true; 
 		}

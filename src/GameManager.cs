@@ -46,10 +46,10 @@ public class GameManager : MonoBehaviour
     public static GameManager Instance { get; private set; }
 	public bool IsGamePlaying { get; private set; } = false;
 	/// <summary>
-	/// Fixed camera x positions. Init moves the camera to rightCanX.
+	/// Fixed camera x positions. Init moves the camera to rightCamX.
 	/// </summary>
 	public float leftCamX => 3f;
-	public float rightCanX => 15.57f;
+	public float rightCamX => 15.57f;
 
 	private TextMeshProUGUI scoreText;
 	private Tween scoreTextTween;
@@ -80,7 +80,7 @@ public class GameManager : MonoBehaviour
 
 	private void Init()
 	{
-		Camera.main.transform.position = new Vector3(rightCanX, 0, -10);
+		Camera.main.transform.position = new Vector3(rightCamX, 0, -10);
 		SetGameData();
 		
 		customerSpawner = FindAnyObjectByType<CustomerSpawner>();

@@ -98,7 +98,7 @@ public class StrawManager : GenericSingleTon<StrawManager>, IPointerMoveHandler,
         this.section = section;
         Vector3 targetPos = parallaxCamera.transform.position;
         // Index 0 is Left, so this depends on the enum order.
-        targetPos.x = (int)section == 0 ? GameManager.Instance.leftCamX : GameManager.Instance.rightCanX;
+        targetPos.x = (int)section == 0 ? GameManager.Instance.leftCamX : GameManager.Instance.rightCamX;
         parallaxCamera.MoveCameraTo(targetPos);
         // Bubbles move onto the new section's straw before the straws are toggled.
         RefreshBubblePos();

@@ -7,7 +7,7 @@ public class BubbleFinder : MonoBehaviour
 {
     [SerializeField] private float radius = 1f;
 
-    public Bubble GetClosetBubble()
+    public Bubble GetClosestBubble()
     {
         Bubble closest = null;
         float closestDistance = radius;

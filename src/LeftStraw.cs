@@ -66,9 +66,9 @@ public class LeftStraw : Straw
         bubbleFinder.transform.localPosition = new Vector3(tr.x, -y, tr.z);
     }
     
-    public Bubble GetClosetBubble()
+    public Bubble GetClosestBubble()
     {
         if (bubbleFinder == null) return null;
-        return bubbleFinder.GetClosetBubble();
+        return bubbleFinder.GetClosestBubble();
     }
 }

@@ -132,7 +132,7 @@ public class StrawManager : GenericSingleTon<StrawManager>, IPointerMoveHandler,
     {   
         if (section == MouseSection.Left)
         {
-            Bubble closestBubble = leftStraw.GetClosetBubble();
+            Bubble closestBubble = leftStraw.GetClosestBubble();
             if(closestBubble != null) PushBubble(closestBubble);
         }
         else

@@ -97,8 +97,7 @@ public class StrawManager : GenericSingleTon<StrawManager>, IPointerMoveHandler,
         if(this.section == section) return;
         this.section = section;
         Vector3 targetPos = parallaxCamera.transform.position;
-        // Index 0 is Left, so this depends on the enum order.
-        targetPos.x = (int)section == 0 ? GameManager.Instance.leftCamX : GameManager.Instance.rightCamX;
+        targetPos.x = section == MouseSection.Left ? GameManager.Instance.leftCamX : GameManager.Instance.rightCamX;
         parallaxCamera.MoveCameraTo(targetPos);
         // Bubbles move onto the new section's straw before the straws are toggled.
         RefreshBubblePos();
@@ -108,9 +107,9 @@ public class StrawManager : GenericSingleTon<StrawManager>, IPointerMoveHandler,
 
     private void RefreshBubblePos()
     {
-        Straw straw = (int)section switch
+        Straw straw = section switch
         {
-            0 => leftStraw,
+            MouseSection.Left => leftStraw,
             _ => rightStraw,
         };
         // A Stack enumerates from the top, so the last pushed bubble gets the highest index. Null

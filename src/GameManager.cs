@@ -178,35 +178,29 @@ public class GameManager : MonoBehaviour
 			customerLimitNumber++;
 		}
 
-		int RequestBubbleMaxLimitCount = customerRequestBubbleMaxCount;
-		int RequestBubbleCountIncrease = stageLevelUpRequestCountIncrease;
-		
-		if (bubbleRequestMaxCount < RequestBubbleMaxLimitCount)
+		if (bubbleRequestMaxCount < customerRequestBubbleMaxCount)
 		{
 			// Min and max each grow by the increase while below the cap. Large steps can overshoot
 			// it, e.g. max 4, cap 5, step 2 gives 6.
-			bubbleRequestMaxCount += RequestBubbleCountIncrease;
+			bubbleRequestMaxCount += stageLevelUpRequestCountIncrease;
 		}
 
-		if (bubbleRequestMinCount < RequestBubbleMaxLimitCount)
+		if (bubbleRequestMinCount < customerRequestBubbleMaxCount)
 		{
-			bubbleRequestMinCount += RequestBubbleCountIncrease;
+			bubbleRequestMinCount += stageLevelUpRequestCountIncrease;
 		}
 
-		float customerWaitTimeLimitLimit = customerWaitTimeLimitPerBubble;
-		float customerWaitTimeDecrease = stageLevelUpCustomerTimeDecreaseInterval;
-		
 		// Wait times shrink while the min stays above the limit. The last step clamps both to the
 		// limit, e.g. min 3, step 1, limit 2.5 gives 2.5.
-		if (customerWaitMinTimePerBubble - customerWaitTimeDecrease > customerWaitTimeLimitLimit)
+		if (customerWaitMinTimePerBubble - stageLevelUpCustomerTimeDecreaseInterval > customerWaitTimeLimitPerBubble)
 		{
-			customerWaitMinTimePerBubble -= customerWaitTimeDecrease;
-			customerWaitMaxTimePerBubble -= customerWaitTimeDecrease;
+			customerWaitMinTimePerBubble -= stageLevelUpCustomerTimeDecreaseInterval;
+			customerWaitMaxTimePerBubble -= stageLevelUpCustomerTimeDecreaseInterval;
 		}
 		else 
 		{
-			customerWaitMinTimePerBubble = customerWaitTimeLimitLimit;
-			customerWaitMaxTimePerBubble = customerWaitTimeLimitLimit;
+			customerWaitMinTimePerBubble = customerWaitTimeLimitPerBubble;
+			customerWaitMaxTimePerBubble = customerWaitTimeLimitPerBubble;
 		}
 
 	}

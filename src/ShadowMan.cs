@@ -110,7 +110,6 @@ public class ShadowMan : MonoBehaviour
         bounceSequence?.Kill();
         bounceSequence = DOTween.Sequence();
 
-        float startY = groundY;
         float variedBounceHeight = bounceHeight * Random.Range(0.8f, 1.2f);
         float variedBounceSpeed = bounceSpeed * Random.Range(0.85f, 1.15f);
         
@@ -119,8 +118,8 @@ public class ShadowMan : MonoBehaviour
         bounceSequence.AppendInterval(randomTimeOffset);
         
         bounceSequence
-            .Append(transform.DOLocalMoveY(startY + variedBounceHeight, variedBounceSpeed).SetEase(Ease.InOutQuad))
-            .Append(transform.DOLocalMoveY(startY, variedBounceSpeed).SetEase(Ease.InOutQuad))
+            .Append(transform.DOLocalMoveY(groundY + variedBounceHeight, variedBounceSpeed).SetEase(Ease.InOutQuad))
+            .Append(transform.DOLocalMoveY(groundY, variedBounceSpeed).SetEase(Ease.InOutQuad))
             .SetLoops(-1);
     }
 
